@@ -1,6 +1,6 @@
 /*
- * Drives the battle overlay. On start it names both portraits, begins pinging a fixed address for
- * the signal icon, plays the versus intro after two seconds, and checks the frame rate every
+ * Drives the battle overlay. On start it names both portraits, begins pinging the address set in ip
+ * for the signal icon, plays the versus intro after two seconds, and checks the frame rate every
  * second from the fifth. The intro's fade end sets LockStepManager.Instance.initialized. Match
  * results come in through VictoryOrDefeat, which disables LockStepManager and shows the win or
  * fail panel a second later.
@@ -22,7 +22,7 @@ public class BattleCanvasController : MonoBehaviour
 	public Transform enemyImage;
 	public RectTransform win;
 	public RectTransform fail;
-	string ip = "203.0.113.10";
+	public string ip = "203.0.113.10";
 	public Sprite[] wifis;
 	public Image wifiImage;
 

@@ -12,7 +12,6 @@ using UnityEngine.SceneManagement;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
-using CloudSystem.Runtime;
 using UnityEngine.EventSystems;
    
 public class BillingInterface : MonoBehaviour

@@ -9,7 +9,8 @@ public class ClientApp : KBEMain {
 	bool startRelogin = false;
 	
 	public ClientApp(){
-		
+		KBEngine.Event.registerOut("onDisconnected", this, "onDisconnected");
+		KBEngine.Event.registerOut("onReloginBaseappSuccessfully", this, "onReloginBaseappSuccessfully");
 	}
 	
 	public void onDisconnected()

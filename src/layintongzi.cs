@@ -71,9 +71,18 @@ public class layintongzi : HeroCommon
             interval_Timer = 0;
             transform.LookAt(firstAttackTarget);
             anim.SetBool("Attack_1", true);
+            shou.gameObject.SetActive(true);
             attackEnemy = true;
             attackNumber = 0;
         }
+    }
+
+    /// <summary>
+    /// The hand is back: it is put away until the next attack sends it out.
+    /// </summary>
+    public override void Notice()
+    {
+        shou.gameObject.SetActive(false);
     }
 
     public void AttackSourcePlay()

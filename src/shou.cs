@@ -50,6 +50,7 @@ public class shou : Arms
         LockStepManager.InterpolationUpdate += InterpolationUpdate;
         // Requires a parent with layintongzi; every enable restarts the hand at its shouPoint.
         lz = transform.parent.GetComponent<layintongzi>();
+        heroCommon = lz;
         stop = false;
         targetController = null;
         transform.position = lz.shouPoint.position;
