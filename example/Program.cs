@@ -86,6 +86,7 @@ public static class Program
                 Pointer<IDragHandler>(from, from, new Vector2(0, 60), (h, d) => h.OnDrag(d));
                 Pointer<IDragHandler>(from, to, Vector2.zero, (h, d) => h.OnDrag(d));
                 Pointer<IPointerUpHandler>(from, to, Vector2.zero, (h, d) => h.OnPointerUp(d));
+                Pointer<IPointerClickHandler>(to, to, Vector2.zero, (h, d) => h.OnPointerClick(d));
                 break;
             case "tap":
                 Input.PressMouse(Camera.main.WorldToScreenPoint(new Vector3(Number(w[1]), 0, Number(w[2]))));
@@ -94,7 +95,8 @@ public static class Program
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
                 break;
             case "call":
-                Call(Find(w[1]), w[2], w.Skip(3).ToArray());
+                // "Avatar" is the player's entity, whose public calls have no panel.
+                Call(w[1] == "Avatar" ? KBEngineApp.app.player() : (object)Find(w[1]), w[2], w.Skip(3).ToArray());
                 break;
             case "wait":
                 Wait(Number(w[1]));
@@ -139,18 +141,19 @@ public static class Program
         EventSystem.Send(target, data, call);
     }
 
-    static void Call(GameObject go, string method, string[] args)
+    static void Call(object target, string method, string[] args)
     {
-        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+        object[] scripts = target is GameObject go ? go.GetComponents<MonoBehaviour>() : new[] { target };
+        foreach (object script in scripts)
         {
-            MethodInfo m = mb.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            MethodInfo m = script.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
             if (m == null)
                 continue;
             object[] values = m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-            m.Invoke(mb, values);
+            m.Invoke(script, values);
             return;
         }
-        throw new ArgumentException(go.name + " has no public " + method + " taking " + args.Length);
+        throw new ArgumentException("no public " + method + " taking " + args.Length);
     }
 
     /// <summary>The scene, each active object's texts and sprites, the clip last played, the heroes.</summary>

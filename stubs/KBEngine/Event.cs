@@ -66,11 +66,12 @@ namespace KBEngine
             while (queue.Count > 0)
             {
                 KeyValuePair<string, object[]> e = queue.Dequeue();
-                foreach (Listener l in listeners.ToArray())
-                {
-                    if (l.name == e.Key)
-                        invoke(l.obj, l.method, e.Value);
-                }
+                Listener[] heard = listeners.FindAll(l => l.name == e.Key).ToArray();
+                foreach (Listener l in heard)
+                    invoke(l.obj, l.method, e.Value);
+                // An out-event nobody listens to is printed, so its values can still be seen.
+                if (heard.Length == 0 && queue == outQueue)
+                    UnityEngine.Debug.Log("KBEngine: " + e.Key + "(" + string.Join(", ", e.Value) + ")");
             }
         }
 
