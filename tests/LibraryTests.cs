@@ -15,7 +15,7 @@ public class LibraryTests
         Assert.Equal(0, Tools.ToFDVector(new Vector3(1.5f, -0.003f, 0)).y);
         Assert.Equal(768, Tools.Multiply(384, 512));
         Assert.Equal(-256, Tools.ToFDFloat(-1));
-        Assert.Equal(3, Tools.Multiply(new FDVector3(1, 2, 3), 1.5f).z);
+        Assert.Equal(4, Tools.Multiply(new FDVector3(1, 2, 3), 1.5f).z);
         Assert.Equal(0.5f, Tools.ToVector(new FDVector3(128, 0, 0)).x);
     }
 
