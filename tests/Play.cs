@@ -19,6 +19,8 @@ public static class Play
         AccountInfo.status = 0;
         AccountInfo.guide = false;
         CombatData.isSendSuccess = false;
+        CombatData.timer = 0;
+        QualitySettings.shadows = ShadowQuality.All;
         KBEngine.KBEngineApp.networkAvailable = true;
         AppStore.paid = false;
         return Output(() =>
