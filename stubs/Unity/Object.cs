@@ -173,7 +173,6 @@ namespace UnityEngine
             MethodInfo m = Engine.FindMethod(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new object[] { value }));
         }
-        public void StopAllCoroutines() { coroutines.Clear(); }
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
@@ -209,7 +208,7 @@ namespace UnityEngine
 
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
@@ -221,7 +220,6 @@ namespace UnityEngine
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -283,7 +281,6 @@ namespace UnityEngine
             position += relativeTo == Space.World ? translation : rotation * translation;
         }
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
     }
 
     public class RectTransform : Transform

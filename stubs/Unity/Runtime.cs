@@ -23,7 +23,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.WriteLine(message); }
     }
 
@@ -183,19 +182,16 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool mute, loop;
+        public bool mute;
         [NonSerialized] float playedAt = -1;
-        /// <summary>The clip last played by any source, and by which (for the host's show).</summary>
-        public static AudioSource lastPlayer;
+        /// <summary>The clip this source last played (for the host's show).</summary>
         public AudioClip lastPlayed;
         public void Play()
         {
             playedAt = Time.time;
             lastPlayed = clip;
-            lastPlayer = this;
         }
-        public void Stop() { playedAt = -1; }
-        public bool isPlaying { get { return clip != null && playedAt >= 0 && (loop || Time.time - playedAt < clip.length); } }
+        public bool isPlaying { get { return clip != null && playedAt >= 0 && Time.time - playedAt < clip.length; } }
     }
 
     /// <summary>Remembers what it was told.</summary>
@@ -207,20 +203,13 @@ namespace UnityEngine
         [NonSerialized] public List<string> triggers = new List<string>();
         public void Play(string stateName) { state = stateName; }
         public void SetBool(string key, bool value) { bools[key] = value; }
-        public bool GetBool(string key) { return bools.TryGetValue(key, out bool v) && v; }
         public void SetTrigger(string key) { triggers.Add(key); }
     }
 
+    /// <summary>Draws nothing; Play is all the scripts call.</summary>
     public class ParticleSystem : Component
     {
-        [NonSerialized] public int plays;
-        [NonSerialized] public bool isPlaying;
-        public void Play()
-        {
-            plays++;
-            isPlaying = true;
-        }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
     }
 
     public class Renderer : Component
