@@ -53,10 +53,7 @@ public static class BattleScene
         Make.Text(name + "Title", vf, title);
         bill.gold = Make.Text(name + "Gold", vf);
         bill.level = Make.Text(name + "Level", vf);
-        bill.victoryOrDefeat = Make.Add<VictoryOrDefeat>(name + "Streak", vf);
-        bill.victoryOrDefeat.childs = new GameObject[5];
-        for (int i = 0; i < 5; i++)
-            bill.victoryOrDefeat.childs[i] = Make.Image(name + "Streak" + i, bill.victoryOrDefeat.transform, Make.Sprite("streak")).gameObject;
+        bill.victoryOrDefeat = Make.Streak(name + "Streak", vf);
         bill.rewardText = Make.Text(name + "Reward", vf);
         bill.rewardText.gameObject.SetActive(false);
         bill.defineBtn = Make.Button(name + "Define", vf, "确定");

@@ -67,6 +67,19 @@ public static class Build
         return c;
     }
 
+    /// <summary>Win-streak markers: a VictoryOrDefeat with 5 hidden children named name0..name4.</summary>
+    public static VictoryOrDefeat Streak(string name, Transform parent)
+    {
+        VictoryOrDefeat v = Add<VictoryOrDefeat>(name, parent);
+        v.childs = new GameObject[5];
+        for (int i = 0; i < 5; i++)
+        {
+            v.childs[i] = Go(name + i, v.transform, false);
+            v.childs[i].AddComponent<Image>().sprite = Sprite("streak");
+        }
+        return v;
+    }
+
     public static Sprite[] Sprites(params string[] names)
     {
         Sprite[] s = new Sprite[names.Length];

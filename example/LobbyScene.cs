@@ -31,7 +31,7 @@ public static class LobbyScene
         mp.nickName = Make.Text("NickName", m);
         mp.goldNumber = Make.Text("Gold", m);
         mp.purpleCoinNumber = Make.Text("Gem", m);
-        mp.victorOrDefeat = Streak("Streak", m);
+        mp.victorOrDefeat = Make.Streak("Streak", m);
         mp.Match_Segment = Make.Button("Match_Segment", m, "", () => mp.JoinRoom(1));
         mp.Match_Leisure = Make.Button("Match_Leisure", m, "", () => mp.JoinRoom(0));
         mp.CountDown = Make.Go("CountDown", m, false);
@@ -65,7 +65,7 @@ public static class LobbyScene
         pi.winPercen = Make.Text("InfoWinRate", info.transform);
         pi.completeWin = Make.Text("InfoCompleteWins", info.transform);
         pi.highestWinningStreak = Make.Text("InfoBestStreak", info.transform);
-        pi.victoryOrDefeat = Streak("InfoStreak", info.transform);
+        pi.victoryOrDefeat = Make.Streak("InfoStreak", info.transform);
 
         // Ranking: rows go into RankingList inside the scrolled RankingContent.
         GameObject ranking = cc.RankingPanel = Panel("RankingPanel", "RankingClose", c, cc.PowerRankingPanel);
@@ -190,7 +190,7 @@ public static class LobbyScene
             r.row = Make.Text("RowNumber", r.transform);
             r.level = Make.Text("RowLevel", r.transform);
             r.nickName = Make.Text("RowName", r.transform);
-            r.victoryOrDefeat = Streak("RowStreak", r.transform);
+            r.victoryOrDefeat = Make.Streak("RowStreak", r.transform);
             return r.gameObject;
         });
         skinItem = Engine.Prefab(() => Skin("SkinItem", null).gameObject);
@@ -211,19 +211,6 @@ public static class LobbyScene
         p.AddComponent<Image>().sprite = Make.Sprite(name);
         Make.Button(close, p.transform, "", toggle);
         return p;
-    }
-
-    /// <summary>Streak markers: a VictoryOrDefeat with 5 hidden children.</summary>
-    static VictoryOrDefeat Streak(string name, Transform parent)
-    {
-        VictoryOrDefeat v = Make.Add<VictoryOrDefeat>(name, parent);
-        v.childs = new GameObject[5];
-        for (int i = 0; i < 5; i++)
-        {
-            v.childs[i] = Make.Go(name + i, v.transform, false);
-            v.childs[i].AddComponent<Image>().sprite = Make.Sprite("streak");
-        }
-        return v;
     }
 
     /// <summary>A skin entry: its Image and Button on the root, the skin image and both prices.</summary>
