@@ -96,7 +96,9 @@ public static class Prefabs
                 h.muzzle = Point("Muzzle", t, 0, 2.5f, 0.5f);
                 h.attackRange = 4.5f;
             }),
-            Hero<layintongzi>("layintongzi", 2500, 300, 4, 3, 3, (h, t) =>
+            // Its reach is well past the hand's catch and return radius (3 each), so a caught enemy
+            // is dragged back some way.
+            Hero<layintongzi>("layintongzi", 2500, 300, 4, 9, 3, (h, t) =>
             {
                 h.shouPoint = Point("ShouPoint", t, 0, 1, 0.5f);
                 // The hand waits inactive until an attack sends it out.

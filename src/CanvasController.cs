@@ -43,6 +43,7 @@ public class CanvasController : MonoBehaviour,IPointerClickHandler
         // musicSwitch true means muted, so the switch shows the "off" sprite and the source is
         // muted before Play.
         AudioSoundSwitch(musicSwitchImage,AudioClipManager.Instance.musicSwitch);
+        AudioSoundSwitch(soundSwitchImage,AudioClipManager.Instance.soundSwitch);
         backGroundMusic.clip = AudioClipManager.Instance.hallBackGroundClip;
         backGroundMusic.mute = AudioClipManager.Instance.musicSwitch;
         backGroundMusic.Play();

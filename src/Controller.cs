@@ -62,7 +62,7 @@ public class Controller : MonoBehaviour
     }
 
     /// <summary>
-    /// A press on one of its heroes selects it; with a hero selected, a press on an enemy attacks
+    /// A press on one of its heroes selects it, turning the previous one's ring off; with a hero selected, a press on an enemy attacks
     /// it and a press elsewhere moves there, and the order ends the selection.
     /// </summary>
     public void RecieveInput(string input)
@@ -73,6 +73,8 @@ public class Controller : MonoBehaviour
         Transform enemy = HeroAt(enemyLayer, point);
         if (own != null)
         {
+            if (selected != null)
+                selected.aperture.SetActive(false);
             selected = own.GetComponent<HeroCommon>();
             selected.SelectedState();
             return;

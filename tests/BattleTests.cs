@@ -170,7 +170,10 @@ public class BattleTests
         Assert.All(red, h => Assert.Equal(-15f, h.transform.position.z));
         Play.Run("tap -9 -15", "wait 0.2");
         Assert.True(red[0].aperture.activeSelf);
-        Play.Run("tap -3 -15", "tap -3 -8", "wait 3");
+        Play.Run("tap -3 -15", "wait 0.2");
+        Assert.False(red[0].aperture.activeSelf);
+        Assert.True(red[2].aperture.activeSelf);
+        Play.Run("tap -3 -8", "wait 3");
         Assert.False(red[2].aperture.activeSelf);
         Assert.Equal(-15f, red[0].transform.position.z);
         Assert.InRange(red[2].transform.position.z, -9, -7);
@@ -196,27 +199,26 @@ public class BattleTests
     }
 
     [Fact]
-    public void TheGrabHandGoesOutOnAttackComesBackAndIsPutAway()
+    public void TheGrabHandGoesOutOnAttackDragsTheEnemyBackAndIsPutAway()
     {
         Start(mine: new[] { 8 }, theirs: new[] { 2 });
         Play.Run("click Match_Leisure", "wait 6");
         LockStepManager.Instance.enabled = false;
         layintongzi grab = (layintongzi)Heroes(Team.RedTeam).Single();
         HeroCommon enemy = Heroes(Team.BlueTeam).Single();
-        enemy.transform.position = new Vector3(0, 0, -12.5f);
+        // It stands still, so only the hand moves it.
+        enemy.speed = 0;
         for (int attack = 0; attack < 2; attack++)
         {
+            enemy.transform.position = new Vector3(0, 0, -7);
             int hp = enemy.hp, wait = 0, away = 0;
-            float reach = 0;
             while (!grab.shou.gameObject.activeSelf && wait++ < 100)
                 Steps(1);
+            float before = Vector3.Distance(enemy.transform.position, grab.transform.position);
             while (grab.shou.gameObject.activeSelf && away++ < 100)
-            {
                 Steps(1);
-                reach = Mathf.Max(reach, Vector3.Distance(grab.shou.position, grab.shouPoint.position));
-            }
-            Assert.InRange(away, 1, 10);
-            Assert.True(reach > 0.5f);
+            Assert.InRange(away, 1, 20);
+            Assert.True(Vector3.Distance(enemy.transform.position, grab.transform.position) < before - 0.5f);
             Assert.True(enemy.hp < hp);
         }
     }

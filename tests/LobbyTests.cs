@@ -261,8 +261,7 @@ public class LobbyTests
         Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
         Assert.True(AudioClipManager._audio.mute);
         Assert.True(GameObject.Find("Canvas").GetComponent<AudioSource>().mute);
-        Assert.Contains("QualityButtonText: 低\n", Play.Run("click SetUpButton", "show"));
-        Assert.Contains("MusicSwitchText: 关闭", Play.Run("show"));
+        Assert.Contains("QualityButtonText: 低\n  SoundSwitch: <switch_red>\n  SoundSwitchText: 关闭\n  MusicSwitch: <switch_red>\n  MusicSwitchText: 关闭", Play.Run("click SetUpButton", "show"));
         Assert.Contains("QualityButtonText: 高\n", Play.Run("click QualityButton", "show"));
         Assert.Equal(ShadowQuality.All, QualitySettings.shadows);
     }
