@@ -99,7 +99,7 @@ public class LobbyTests
         string shown = Play.Run("click SetUpButton", "type PhoneInput 13800000000", "click SendCode", "wait 2", "show");
         Assert.Contains("SendCodeText: 57", shown);
         Assert.False(Enabled("SendCode"));
-        Play.Run("type CodeInput " + GameServer.instance.lastCode, "click Define", "wait 3");
+        Play.Run("type CodeInput " + Play.Code(shown), "click Define", "wait 3");
         Assert.Contains("NickName: 老玩家", Play.Run("show"));
         Play.Run("click SetUpButton", "click LocalLanding", "wait 3");
         Assert.Contains("NickName: 游客10001", Play.Run("show"));
@@ -110,8 +110,8 @@ public class LobbyTests
     public void BoundPhoneLogsInAndShowsOnItsButton()
     {
         Play.Start();
-        Play.Run("call Avatar sendCode 13800000000");
-        Assert.Contains("KBEngine: onBindPhoneNumber(0)", Play.Run("call Avatar bindPhoneNumber " + GameServer.instance.lastCode));
+        string sent = Play.Run("call Avatar sendCode 13800000000");
+        Assert.Contains("KBEngine: onBindPhoneNumber(0)", Play.Run("call Avatar bindPhoneNumber " + Play.Code(sent)));
         string name = AccountInfo.name;
         PlayerPrefs.SetString("phoneNumber", "13800000000");
         Assert.DoesNotContain("账号不存在", Play.Start(Play.Dir));
@@ -192,12 +192,15 @@ public class LobbyTests
             new[] { "验证码不可为空！", "click Define" }, new[] { "验证码格式不正确！", "type CodeInput 12345", "click Define" },
         };
         foreach (string[] c in cases)
-            Assert.Contains("SwitchErrorText: " + c[0], Play.Run(c.Skip(1).Append("show").ToArray()));
-        Assert.Null(GameServer.instance.lastCode);
+        {
+            string shown = Play.Run(c.Skip(1).Append("show").ToArray());
+            Assert.Contains("SwitchErrorText: " + c[0], shown);
+            Assert.DoesNotContain("SMS to", shown);
+        }
         CombatData.timer = 0;
-        Play.Run("type PhoneInput 13900000000", "click SendCode");
+        string sent = Play.Run("type PhoneInput 13900000000", "click SendCode");
         Assert.Contains("SwitchErrorText: 验证码错误！", Play.Run("type CodeInput 000000", "click Define", "show"));
-        Assert.Contains("SwitchErrorText: 登陆失败,没有此账号!", Play.Run("type CodeInput " + GameServer.instance.lastCode, "click Define", "show"));
+        Assert.Contains("SwitchErrorText: 登陆失败,没有此账号!", Play.Run("type CodeInput " + Play.Code(sent), "click Define", "show"));
         Assert.Contains("scene MainScenes", Play.Run("show"));
         CombatData.timer = 0;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 /// <summary>
@@ -38,6 +39,12 @@ public static class Play
             foreach (string line in lines)
                 Program.Run(line);
         });
+    }
+
+    /// <summary>The code in the server's printed SMS line.</summary>
+    public static string Code(string printed)
+    {
+        return Regex.Match(printed, "验证码 (\\d+)").Groups[1].Value;
     }
 
     public static string Output(Action action)

@@ -87,8 +87,6 @@ namespace KBEngine
         static uint[] gemPacks = { 60, 300, 680, 1280, 3280, 6480 };
 
         public Data data;
-        // The last code sendCode "sent" (for tests; it is also printed).
-        public string lastCode;
         string path;
         int nextId = 1;
         int nextOrder = 1;
@@ -226,7 +224,7 @@ namespace KBEngine
                     break;
                 case "sendCode":
                     s.phone = (string)a[0];
-                    s.code = lastCode = random.Next(100000, 1000000).ToString();
+                    s.code = random.Next(100000, 1000000).ToString();
                     UnityEngine.Debug.Log("SMS to " + s.phone + ": 验证码 " + s.code);
                     break;
                 case "bindPhoneNumber":
@@ -246,7 +244,7 @@ namespace KBEngine
                         break;
                     string order = "order_" + r.dbid + "_" + pack + "_" + nextOrder++;
                     orders[order] = new KeyValuePair<int, int>(r.dbid, pack);
-                    send(s, Convert.ToInt32(a[0]) == 1 ? "wxPayOrderInfo" : "onOrderInfo", order);
+                    send(s, "onOrderInfo", order);
                     break;
                 case "appleOrderVerify":
                     string receipt = (string)a[0];

@@ -84,14 +84,14 @@ namespace UnityEngine
         public static int width = 1334, height = 750;
     }
 
-    public enum ShadowQuality { Disable, HardOnly, All }
+    public enum ShadowQuality { Disable, All }
 
     public static class QualitySettings
     {
         public static ShadowQuality shadows = ShadowQuality.All;
     }
 
-    public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     /// <summary>Keys and mouse presses last one frame; the host sets them.</summary>
     public static class Input
@@ -175,7 +175,7 @@ namespace UnityEngine
 
     public class Sprite : Object { }
     public class Texture : Object { }
-    public class TextAsset : Object { public string text = ""; }
+    public class TextAsset : Object { }
     public class Material : Object { public Color color = Color.white; }
     public class AudioClip : Object { public float length = 1; }
 
@@ -216,7 +216,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material[] materials = new Material[0];
-        public Material material { get { return materials.Length > 0 ? materials[0] : null; } set { materials = new[] { value }; } }
+        public Material material { set { materials = new[] { value }; } }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }

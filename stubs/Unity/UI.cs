@@ -61,9 +61,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float minValue, maxValue = 1;
+        public float maxValue = 1;
         float current;
-        public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
+        public float value { get { return current; } set { current = Mathf.Clamp(value, 0, maxValue); } }
     }
 
     public class InputField : Selectable
