@@ -62,8 +62,9 @@ public class Controller : MonoBehaviour
     }
 
     /// <summary>
-    /// A press on one of its heroes selects it, turning the previous one's ring off; with a hero selected, a press on an enemy attacks
-    /// it and a press elsewhere moves there, and the order ends the selection.
+    /// A press on one of its heroes selects it, turning the previous one's ring off; with a hero
+    /// selected, a press on an enemy attacks it and a press elsewhere moves there, and the order
+    /// ends the selection.
     /// </summary>
     public void RecieveInput(string input)
     {
