@@ -104,6 +104,11 @@ public class BattleCanvasController : MonoBehaviour
 		}
 	}
 
+	void OnDestroy ()
+	{
+		KBEngine.Event.deregisterOut (this);
+	}
+
 	IEnumerator Ping ()
 	{
 		ping = new Ping (ip);

@@ -543,7 +543,8 @@ public abstract class HeroCommon : MonoBehaviour
         if (at > 0)
         {
             hp -= at;
-            sliderUI.HpFlashing();
+            if (sliderUI != null)
+                sliderUI.HpFlashing();
         }
         AttachedState(effect);
         if (hp <= 0)

@@ -136,7 +136,7 @@ public class Legion : MonoBehaviour , IPointerClickHandler , IPointerDownHandler
             firstDrag = true;
             if (dragTran != null)
             {
-                if (eventData.pointerCurrentRaycast.gameObject.layer == LayerMask.NameToLayer("Legion"))    //如果松手位置Layer为Legion
+                if (eventData.pointerCurrentRaycast.gameObject != null && eventData.pointerCurrentRaycast.gameObject.layer == LayerMask.NameToLayer("Legion"))    //如果松手位置Layer为Legion
                 {
                     GameObject legion = eventData.pointerCurrentRaycast.gameObject;                          //抬起的碰撞物体
                     // The target slot's GameObject name is used as the legion key, so slot objects

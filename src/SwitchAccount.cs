@@ -132,4 +132,8 @@ public class SwitchAccount : MonoBehaviour
             }
         }
     }
+
+    void OnDestroy(){
+        KBEngine.Event.deregisterOut(this);
+    }
 }

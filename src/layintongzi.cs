@@ -43,7 +43,7 @@ public class layintongzi : HeroCommon
                 AttackSourcePlay();
                 Attack_Effect(AttackEffect.Set);
             }
-            else
+            else if (attackNumber == 2)
             {
                 Attack_Effect(0, AttackEffect.Set);
                 if (attack_Timer >= setTime)

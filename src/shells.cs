@@ -70,10 +70,10 @@ public class shells : Arms
 
         for (int i = 0; i < GameManager.heroDic[heroCommon.enemyLayer].Count; i++)
         {
-            // Replacement compares against the distance to the full 3D nextPosition, not the
-            // flattened point used for the first match.
+            // The first match must lie within triggerSize of the flattened point; later ones need
+            // only be closer to it.
             if ((currentTransform == null && Vector3.Distance(currentVector, GameManager.heroDic[heroCommon.enemyLayer][i].position) <= triggerSize) ||
-                (currentTransform != null && Vector3.Distance(currentVector, GameManager.heroDic[heroCommon.enemyLayer][i].position) < Vector3.Distance(currentTransform.position, nextPosition)))
+                (currentTransform != null && Vector3.Distance(currentVector, GameManager.heroDic[heroCommon.enemyLayer][i].position) < Vector3.Distance(currentTransform.position, currentVector)))
             {
                 currentTransform = GameManager.heroDic[heroCommon.enemyLayer][i];
             }
@@ -91,13 +91,14 @@ public class shells : Arms
     {
         _audio.clip = explodeClip;
         _audio.Play();
-        // The particle is detached so it keeps playing after this object is deactivated.
+        // The particle is detached so it keeps playing where the shell exploded.
         particle.transform.parent = null;
         particle.transform.localScale = Vector3.one;
         particle.Play();
         isDestroy = true;
-        // Deactivating removes it from view while Destroy runs 2 seconds later.
-        gameObject.SetActive(false);
+        // Hiding the renderer removes it from view; the sound plays on until Destroy 2 seconds
+        // later.
+        gameObject.GetComponent<Renderer>().enabled = false;
         Destroy(gameObject, 2.0f);
     }
 }

@@ -28,6 +28,8 @@ public class BattleTests
     public void TappedHeroWalksToTheEnemyAndFightsUntilItsTeamIsWiped()
     {
         Start(theirs: 11);
+        // The enemy has no health bar; it is hit and dies all the same.
+        HeroTotal.instance.heros[11].GetComponent<HeroCommon>().sliderUIPrefab = null;
         Play.Run("click Match_Leisure", "wait 6", "tap -3 -15", "tap 0 15", "wait 7");
         // xiaohuanniujuren (third from the left) went up the field; the others stayed.
         HeroCommon enemy = Heroes(Team.BlueTeam).Single();
@@ -151,6 +153,9 @@ public class BattleTests
             Assert.Equal(gun.attack, blue[0].hpTotal - blue[0].hp);
             Assert.Equal(blue[1].hpTotal, blue[1].hp);
             Assert.False(Flying(hit));
+            // The shell's explosion is heard after it is gone.
+            if (gun is leifengpaoshou)
+                Assert.True(hit.GetComponent<AudioSource>().isPlaying);
             Assert.True(Flying(miss));
             Steps(3);
             Assert.False(Flying(miss));
@@ -215,6 +220,9 @@ public class BattleTests
             while (!grab.shou.gameObject.activeSelf && wait++ < 100)
                 Steps(1);
             float before = Vector3.Distance(enemy.transform.position, grab.transform.position);
+            // Not held before the grab lands, a third of a second in.
+            Steps(4);
+            Assert.Equal(1f, enemy.GetComponent<Animator>().speed);
             while (grab.shou.gameObject.activeSelf && away++ < 100)
                 Steps(1);
             Assert.InRange(away, 1, 20);

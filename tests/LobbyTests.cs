@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.Json;
 using KBEngine;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -101,7 +102,11 @@ public class LobbyTests
         Assert.False(Enabled("SendCode"));
         Play.Run("type CodeInput " + Play.Code(shown), "click Define", "wait 3");
         Assert.Contains("NickName: 老玩家", Play.Run("show"));
-        Play.Run("click SetUpButton", "click LocalLanding", "wait 3");
+        // The panel from before the restart no longer hears the replies.
+        shown = Play.Run("click SetUpButton", "type CodeInput 000000", "click Define", "show");
+        Assert.Contains("SwitchErrorText: 验证码错误！", shown);
+        Assert.DoesNotContain("Exception", shown);
+        Play.Run("click LocalLanding", "wait 3");
         Assert.Contains("NickName: 游客10001", Play.Run("show"));
         CombatData.timer = 0;
     }
@@ -126,6 +131,17 @@ public class LobbyTests
         Play.Start();
         Assert.Contains("n0: <hero_icon_have_6>", Play.Run("click LegionButton", "drag Hero6 n0", "show"));
         Assert.Equal(0, Me.legion["n0"]);
+        // Released over nothing, the copy is dropped.
+        Legion legion = GameObject.Find("Legion").GetComponent<Legion>();
+        GameObject hero = GameObject.Find("Hero5");
+        PointerEventData pointer = new PointerEventData { position = (Vector2)hero.transform.position };
+        pointer.pointerCurrentRaycast.gameObject = hero;
+        legion.OnPointerDown(pointer);
+        pointer.position += new Vector2(0, 60);
+        legion.OnDrag(pointer);
+        pointer.pointerCurrentRaycast.gameObject = null;
+        legion.OnPointerUp(pointer);
+        Assert.DoesNotContain("Hero5(Clone)", Play.Run("wait 0.1", "show"));
         Play.Run("click LegionClose");
         Assert.Equal(6, Me.legion["n0"]);
     }

@@ -191,7 +191,8 @@ namespace UnityEngine
             playedAt = Time.time;
             lastPlayed = clip;
         }
-        public bool isPlaying { get { return clip != null && playedAt >= 0 && Time.time - playedAt < clip.length; } }
+        // As in Unity, deactivating its object stops the source.
+        public bool isPlaying { get { return clip != null && playedAt >= 0 && gameObject.activeInHierarchy && Time.time - playedAt < clip.length; } }
     }
 
     /// <summary>Remembers what it was told.</summary>
