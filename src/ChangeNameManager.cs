@@ -48,4 +48,8 @@ public class ChangeNameManager : MonoBehaviour
             placeholder.text = "更改名称不可以'游客'开头";
         }
     }
+
+    void OnDestroy(){
+        Event.deregisterOut(this);
+    }
 }
