@@ -37,7 +37,7 @@ public static class Prefabs
             a.particle = Particle("Explosion", t);
             a.explodeClip = Build.Clip("shells_explode");
         });
-        bullet = Arm<buttle>("buttle", (a, t) =>
+        bullet = Arm<bullet>("bullet", (a, t) =>
         {
             // 0.6 a step: it cannot step over a target 0.2 off its line.
             a.speed = 10;

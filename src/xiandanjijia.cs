@@ -33,7 +33,7 @@ public class xiandanjijia : HeroCommon
             {
 
                GameObject obj=GameObject.Instantiate(bullet, muzzles[0].position, muzzles[0].rotation) as GameObject;
-                obj.GetComponent<buttle>().Initialize(this);
+                obj.GetComponent<bullet>().Initialize(this);
                 attackNumber = 2;
                 sourceEffect.AttackSourceEffect();
             }
@@ -41,7 +41,7 @@ public class xiandanjijia : HeroCommon
             {
                 
                 GameObject obj = GameObject.Instantiate(bullet, muzzles[1].position, muzzles[1].rotation) as GameObject;
-                obj.GetComponent<buttle>().Initialize(this);
+                obj.GetComponent<bullet>().Initialize(this);
                 attackNumber = 3;
                 // Clearing attackEnemy after the second shot ends the sequence. attackNumber stays
                 // 3, so the setup branch only runs again once it is back at 0.

@@ -322,7 +322,7 @@ public class BattleTests
 
     static float Speed(GameObject arm)
     {
-        return arm.GetComponent<shells>()?.speed ?? arm.GetComponent<buttle>().speed;
+        return arm.GetComponent<shells>()?.speed ?? arm.GetComponent<bullet>().speed;
     }
 
     static bool Flying(GameObject arm)

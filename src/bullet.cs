@@ -2,7 +2,7 @@ using UnityEngine;
 /// <summary>
 /// 本炸弹
 /// </summary>
-public class buttle : Arms
+public class bullet : Arms
 {
     /// <summary>
     /// 进行触发的大小
