@@ -24,7 +24,7 @@ public class Legion : MonoBehaviour , IPointerClickHandler , IPointerDownHandler
     private Transform dragTran;         //当前拖拽对象
     private bool firstDrag = true;      //第一次拖拽
     public DragType dragType;
-    private Vector2 beginVect3;
+    private Vector2 beginPosition;
     private bool isUpdate;
     private bool isClick = true;
 
@@ -74,7 +74,7 @@ public class Legion : MonoBehaviour , IPointerClickHandler , IPointerDownHandler
             // Horizontal only when the sideways movement is more than 2.8 times the vertical, e.g.
             // 30 px across and 10 px down counts as vertical. The scroll view stays disabled until
             // then so it does not take vertical drags.
-            if (Mathf.Abs(eventData.position.x - beginVect3.x) > Mathf.Abs(eventData.position.y - beginVect3.y) * 2.8f) {
+            if (Mathf.Abs(eventData.position.x - beginPosition.x) > Mathf.Abs(eventData.position.y - beginPosition.y) * 2.8f) {
                 dragType = DragType.Horizontal;
                 scrollRect.enabled = true;
                 scrollRect.OnBeginDrag(eventData);
@@ -125,7 +125,7 @@ public class Legion : MonoBehaviour , IPointerClickHandler , IPointerDownHandler
     {
         // Each press resets the direction decision so it is made again from this start point.
         dragType = DragType.None;
-        beginVect3 = eventData.position;
+        beginPosition = eventData.position;
     }
     public void OnPointerUp(PointerEventData eventData) //拖拽事件,通过碰撞检测修改英雄状态
     {

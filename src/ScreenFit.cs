@@ -8,23 +8,21 @@ public class ScreenFit : MonoBehaviour {
     void Start () {
         float screenWidth = 1334;
         float screenHeight = 750;
-        float rockerWidth = 0;
-        float rockerHight = 0;
+        float currentWidth = Screen.width;
+        float currentHeight = Screen.height;
         float width =0;
-        rockerWidth = Screen.width;
-        rockerHight = Screen.height;
 
         float constantScreen = screenWidth / screenHeight;
-        float currentRatio = rockerWidth / rockerHight;
+        float currentRatio = currentWidth / currentHeight;
 
         if (currentRatio < constantScreen) {
             width = constantScreen / currentRatio;
         }
-        UnityEngine.UI.CanvasScaler CS = transform.GetComponent<UnityEngine.UI.CanvasScaler>();
+        UnityEngine.UI.CanvasScaler canvasScaler = transform.GetComponent<UnityEngine.UI.CanvasScaler>();
         if (width == 0) {
-            CS.matchWidthOrHeight = 1;
+            canvasScaler.matchWidthOrHeight = 1;
         } else {
-            CS.matchWidthOrHeight = 0;
+            canvasScaler.matchWidthOrHeight = 0;
         }
     }
 }

@@ -55,14 +55,14 @@ public class bullet : Arms
     {
         Transform currentTransform = null;
         // Y is dropped so hits are tested on the ground plane against enemy positions.
-        Vector3 currentVecter = new Vector3(nextPosition.x, 0, nextPosition.z);
+        Vector3 currentVector = new Vector3(nextPosition.x, 0, nextPosition.z);
 
         for (int i = 0; i < GameManager.heroDic[heroCommon.enemyLayer].Count; i++)
         {
             // The first enemy within triggerSize is taken, then any enemy closer than the current
             // pick replaces it.
-            if ((currentTransform == null && Vector3.Distance(currentVecter, GameManager.heroDic[heroCommon.enemyLayer][i].position) <= triggerSize) ||
-                (currentTransform != null && Vector3.Distance(currentVecter, GameManager.heroDic[heroCommon.enemyLayer][i].position) < Vector3.Distance(currentTransform.position, currentVecter)))
+            if ((currentTransform == null && Vector3.Distance(currentVector, GameManager.heroDic[heroCommon.enemyLayer][i].position) <= triggerSize) ||
+                (currentTransform != null && Vector3.Distance(currentVector, GameManager.heroDic[heroCommon.enemyLayer][i].position) < Vector3.Distance(currentTransform.position, currentVector)))
             {
                 currentTransform = GameManager.heroDic[heroCommon.enemyLayer][i];
             }

@@ -45,12 +45,12 @@ public class frost : Arms {
     private void Trigger()
     {
         Transform currentTransform = null;
-        Vector3 currentVecter = new Vector3(nextPosition.x, 0, nextPosition.z);
+        Vector3 currentVector = new Vector3(nextPosition.x, 0, nextPosition.z);
 
         for (int i = 0; i < GameManager.heroDic[heroCommon.enemyLayer].Count; i++)
         {
-            if ((currentTransform == null && Vector3.Distance(currentVecter, GameManager.heroDic[heroCommon.enemyLayer][i].position) <= triggerSize) ||
-                (currentTransform != null && Vector3.Distance(currentVecter, GameManager.heroDic[heroCommon.enemyLayer][i].position) < Vector3.Distance(currentTransform.position, currentVecter)))
+            if ((currentTransform == null && Vector3.Distance(currentVector, GameManager.heroDic[heroCommon.enemyLayer][i].position) <= triggerSize) ||
+                (currentTransform != null && Vector3.Distance(currentVector, GameManager.heroDic[heroCommon.enemyLayer][i].position) < Vector3.Distance(currentTransform.position, currentVector)))
             {
                 currentTransform = GameManager.heroDic[heroCommon.enemyLayer][i];
             }

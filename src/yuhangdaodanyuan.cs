@@ -36,12 +36,12 @@ public class yuhangdaodanyuan : HeroCommon
             {
                 attackNumber = 2;
                 GameObject obj=GameObject.Instantiate(missile, muzzle.position, muzzle.rotation) as GameObject;
-                yuhangdaodanyuan_daodan trans= obj.GetComponent<yuhangdaodanyuan_daodan>();
-                trans.attackRange = attackRange;
+                yuhangdaodanyuan_daodan daodan= obj.GetComponent<yuhangdaodanyuan_daodan>();
+                daodan.attackRange = attackRange;
                 // point and attackRange are assigned before Initialize runs. At the 0.06 step the
                 // launch comes on the seventh step after setup (0.42).
-                trans.point = new Vector3(firstPoint.x, 0, firstPoint.z);
-                trans.Initialize(this);
+                daodan.point = new Vector3(firstPoint.x, 0, firstPoint.z);
+                daodan.Initialize(this);
                 attackEnemy = false;
                 sourceEffect.AttackSourceEffect();
             }
