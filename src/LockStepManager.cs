@@ -58,7 +58,7 @@ public class LockStepManager : MonoBehaviour
     {
         for (int i = 0; i < numberOfPlayers; i++)
         {
-            GameObject obj=GameObject.Instantiate(spawnObject) as GameObject;
+            GameObject obj=GameObject.Instantiate(spawnObject);
             Controller com = obj.GetComponent<Controller>();
             com.team = (Team)i;
             // isLocal marks the controller whose id matches the logged-in player. AccountInfo.ids

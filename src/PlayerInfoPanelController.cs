@@ -21,7 +21,7 @@ public class PlayerInfoPanelController : MonoBehaviour
         if(AccountInfo.totalScreen == 0)
             winPercen.text =  0 + "%";    //胜率
         else
-            winPercen.text = ((float)AccountInfo.wins/(float)AccountInfo.totalScreen*100f).ToString("f1") + "%";//wins转float除法全部小数部分(无符号int打印出数据不对)
+            winPercen.text = ((float)AccountInfo.wins/AccountInfo.totalScreen*100f).ToString("f1") + "%";//wins转float除法全部小数部分(无符号int打印出数据不对)
         completeWin.text = AccountInfo.completeWins.ToString();  //完胜
         highestWinningStreak.text = AccountInfo.highestWinningStreak.ToString();       //最高连胜
         victoryOrDefeat.UpdateStyle(AccountInfo.winningStreak);     //胜场信息

@@ -22,7 +22,7 @@ public class SwitchAccount : MonoBehaviour
         define.onClick.AddListener(Define);
         sendCodeText = sendCode.GetComponentInChildren<Text>();
 
-        localLanding.onClick.AddListener(LocalLanding); ;
+        localLanding.onClick.AddListener(LocalLanding);
     }
     void SendCode()
     {

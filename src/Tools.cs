@@ -28,7 +28,7 @@ public class Tools
     public static string Parse(Vector3 vect3)
     {
         FDVector3 _vect3 = ToFDVector(vect3);
-        return (_vect3.x+"")+","+ _vect3.y + "," + _vect3.z;
+        return _vect3.x+","+ _vect3.y + "," + _vect3.z;
     }
     public static FDVector3 ToFDVector(Vector3 vect3)
     {
@@ -39,7 +39,7 @@ public class Tools
     {
         // Both inputs are scaled by 256, so their product is scaled twice and is shifted back by
         // 8. For 1.5 times 2, 384 * 512 gives 196608, then 768, which is 3.
-        return (int)(x * y) >> 8;
+        return x * y >> 8;
     }
     public static FDVector3 Multiply(FDVector3 vect, float x)
     {

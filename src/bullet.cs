@@ -82,7 +82,6 @@ public class bullet : Arms
         Destroy(jiguang);
         jizhong.Play();
         Destroy(gameObject, 2);
-        ;
         // Stops further EventUpdate work during the 2 second delay.
         isDestroy = true;
     }

@@ -32,7 +32,7 @@ public class xiandanjijia : HeroCommon
             else if (attack_Timer >= 0.17f && attackNumber == 1)
             {
 
-               GameObject obj=GameObject.Instantiate(bullet, muzzles[0].position, muzzles[0].rotation) as GameObject;
+               GameObject obj=GameObject.Instantiate(bullet, muzzles[0].position, muzzles[0].rotation);
                 obj.GetComponent<bullet>().Initialize(this);
                 attackNumber = 2;
                 sourceEffect.AttackSourceEffect();
@@ -40,7 +40,7 @@ public class xiandanjijia : HeroCommon
             else if (attack_Timer >= 0.58f && attackNumber == 2)
             {
                 
-                GameObject obj = GameObject.Instantiate(bullet, muzzles[1].position, muzzles[1].rotation) as GameObject;
+                GameObject obj = GameObject.Instantiate(bullet, muzzles[1].position, muzzles[1].rotation);
                 obj.GetComponent<bullet>().Initialize(this);
                 attackNumber = 3;
                 // Clearing attackEnemy after the second shot ends the sequence. attackNumber stays

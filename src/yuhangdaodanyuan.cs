@@ -35,7 +35,7 @@ public class yuhangdaodanyuan : HeroCommon
             else if (attack_Timer > 0.375f && attackNumber == 1)
             {
                 attackNumber = 2;
-                GameObject obj=GameObject.Instantiate(missile, muzzle.position, muzzle.rotation) as GameObject;
+                GameObject obj=GameObject.Instantiate(missile, muzzle.position, muzzle.rotation);
                 yuhangdaodanyuan_daodan daodan= obj.GetComponent<yuhangdaodanyuan_daodan>();
                 daodan.attackRange = attackRange;
                 // point and attackRange are assigned before Initialize runs. At the 0.06 step the
