@@ -4,7 +4,7 @@ using KBEngine;
 using UnityEngine;
 using Xunit;
 
-// Covers J12–J14 (matchmaking, battle, settlement) and the battle rules they rest on.
+// Matchmaking, battle and settlement, and the battle rules they rest on.
 public class BattleTests
 {
     [Fact]

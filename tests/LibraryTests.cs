@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// J17: the library calls.
+// The library calls.
 public class LibraryTests
 {
     [Fact]

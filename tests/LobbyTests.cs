@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Covers J2–J11: lobby, panels and settings, ranking, change name, switch account, bind phone,
+// The lobby, panels and settings, ranking, change name, switch account, bind phone,
 // line-up, hero details and purchase, skin shop, gem shop.
 public class LobbyTests
 {

@@ -3,7 +3,7 @@ using KBEngine;
 using UnityEngine;
 using Xunit;
 
-// J1 launch and login, J15 disconnect, J16 quit.
+// Launch and login, disconnect, quit.
 public class StartTests
 {
     [Fact]
